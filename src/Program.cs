@@ -1,0 +1,189 @@
+using OpenQA.Selenium;  
+using OpenQA.Selenium.IE;  
+using OpenQA.Selenium.Chrome;  
+using System;
+using System.IO;
+
+namespace scraper
+{
+    class Program
+    {
+        static void Main(string[] args)
+        {
+            Console.WriteLine("|||||||||||||||||||||||||||||  ISM RESULT SCRAPER   ||||||||||||||||||||||||||||");
+            Console.WriteLine("                             From:- Alex Sample\n");
+            Console.WriteLine("      GET ISM RESULTS BETWEEN ANY TWO ROLL NUMBERS AND THAT TOO BRANCH WISE \n\n");
+            Console.WriteLine("This application uses google chrome.So it is a prerequisite that you should have it.");
+            Console.WriteLine("Once the browser starts ,just sitback and enjoy the show. :)\n\n");
+            //GETTING DETAILS:
+            Console.WriteLine("Enter the STARTING admission number :-\n");
+            string str1 = Console.ReadLine();
+            Console.WriteLine("\nEnter the ENDING admission number :-\n");
+            string str2;
+            string str3 = Console.ReadLine();
+            StreamWriter sw  = new StreamWriter("Results.csv");
+            Console.WriteLine("\nEnter the branch CODE (in capital letters)");
+            Console.WriteLine("Eg:- CSE (Computer Science); ELE (Electronics and Communication); MME (Mining Machinery)\n");
+            int i;
+            string str4 = Console.ReadLine();
+            string name,gpa,ogpa;
+            int num1, num2,j,k;
+            string str;
+            //GENERATING ADMISSION NUMBERS
+            if (str1[0] == '2')
+            {
+                str2 = "";
+                for (j = 0; j < 6; j++)
+                {
+                    str2 += str1[j];
+                }
+                str = "";
+                for (j = 6; j < str1.Length; j++)
+                {
+                    str += str1[j];
+                }
+                num1 = int.Parse(str);
+                str = "";
+                // The ending number is cut at the same offsets as the starting one, so both must
+                // have the same length and prefix.
+                for (j = 6; j < str1.Length; j++)
+                {
+                    str += str3[j];
+                }
+                num2 = int.Parse(str);
+            }
+            else
+            {
+                str2 = "";
+                for (j = 0; j < 4; j++)
+                {
+                    str2 += str1[j];
+                }
+                str2 += "00";
+                str = "";
+                for (j = 4; j < str1.Length; j++)
+                {
+                    str += str1[j];
+                }
+                num1 = int.Parse(str);
+                str = "";
+                for (j = 4; j < str1.Length; j++)
+                {
+                    str += str3[j];
+                }
+                num2 = int.Parse(str);
+            }
+            //Branches
+            for (i = 0; i < str1.Length; i++)
+            {
+                if (str1[i] == 'J' || str1[i] == 'j')
+                {
+                    str4 = "BT" + str4;
+                    break;
+                }
+                if (str1[i] == 'M' || str1[i] == 'm')
+                {
+                    str4 = "MT" + str4;
+                    break;
+                }
+            }
+            sw.WriteLine("ADMISSION NUMBER,NAME,LAST SEMESTER GPA,OGPA ");
+            sw.WriteLine(  );
+            sw.WriteLine(  );
+            //SELENIUM SCRAPER CODE
+            IWebDriver driver = new ChromeDriver();
+            for (k= num1; k <= num2; k++)
+            {
+                // Pads the serial to four digits, e.g. 7 becomes "0007" and 123 becomes "0123".
+                if (k / 10 == 0)
+                {
+                    str = str2 +"000"+ k.ToString();
+                }
+                else if (k / 100 == 0)
+                {
+                    str = str2 +"00"+ k.ToString();
+                }
+                else if (k / 1000 == 0)
+                {
+                    str = str2 +"0"+ k.ToString();
+                }
+                else
+                {
+                    str = str2 + k.ToString();
+                }
+                driver.Navigate().GoToUrl("http://www.ismdhanbad.ac.in/result/admin/result.php");
+                IWebElement element = driver.FindElement(By.Id("appno"));
+                IWebElement element1 = driver.FindElement(By.Name("submit"));
+                element.Clear();
+                element.SendKeys(str);
+                element1.Click();
+                string Html;
+                Html = driver.FindElement(By.TagName("body")).Text;
+                string[] aray = Html.Split(' ');
+                // Fewer than 70 words on the page is treated as no result for this number.
+                if (aray.Length < 70)
+                {
+                    Console.WriteLine("No Result Found");
+                }
+                else
+                {
+                    name = "";
+                    // Takes words from index 30 onward until one of 18 or more characters, which
+                    // holds the rest of the name joined to the text after it.
+                    for (j = 30; aray[j].Length < 18;)
+                    {
+                        name += aray[j++] + " ";
+                    }
+                    // Keeps all but the last 24 characters of that joined word; throws if the word
+                    // is shorter than 24 characters.
+                    for (i = 0; i < aray[j].Length - 24; i++)
+                    {
+                        name += aray[j][i];
+                    }
+                    for (i = 0; i < aray.Length; i++)
+                    {
+                        if (aray[i] == "Indian")
+                            break;
+                    }
+                    // Searches backwards from two words before "Indian" for the first word
+                    // starting with a digit; this is taken as the OGPA, and the word before it as
+                    // the GPA.
+                    i = i - 2;
+                    while (!(aray[i][0] >= '0' && aray[i][0] <= '9'))
+                    {
+                        i--;
+                    }
+                    // The branch code is read from five words before the OGPA, ending nine
+                    // characters from the end of that word, one character earlier if a '1' sits
+                    // there.
+                    int branchIndex = i - 5;
+                    bool num3 = false;
+                    int pos = aray[branchIndex].Length - 9;
+                    if (aray[branchIndex][pos] == '1')
+                        pos--;
+                    // Compares the last five characters of str4 with the page text from right to
+                    // left; one mismatch drops the student.
+                    for (j = 4; j >= 0; j--)
+                    {
+                        if (str4[j] != aray[branchIndex][pos--])
+                        {
+                            num3 = true;
+                            break;
+                        }
+                    }
+                    if (!num3)
+                    {
+                        gpa = aray[i - 1];
+                        ogpa = aray[i];
+                    
+                        Console.WriteLine(name + " " + gpa + " " + ogpa);
+                        // The extra NewLine argument has no placeholder, so it is ignored.
+                        sw.WriteLine("{0} , {1} , {2} , {3}", str, name, gpa, ogpa , Environment.NewLine );
+                    }
+                }
+            }
+            driver.Close();
+            sw.Close();
+        }
+    }
+}
