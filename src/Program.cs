@@ -1,6 +1,7 @@
 using OpenQA.Selenium;  
 using OpenQA.Selenium.IE;  
 using OpenQA.Selenium.Chrome;  
+using OpenQA.Selenium.Support.UI;
 using System;
 using System.IO;
 
@@ -117,6 +118,12 @@ namespace scraper
                 element.Clear();
                 element.SendKeys(str);
                 element1.Click();
+                // Waits until the result page has replaced the form, that is until the clicked button is stale.
+                new WebDriverWait(driver, TimeSpan.FromSeconds(30)).Until(d =>
+                {
+                    try { _ = element1.TagName; return false; }
+                    catch (StaleElementReferenceException) { return true; }
+                });
                 string Html;
                 Html = driver.FindElement(By.TagName("body")).Text;
                 string[] aray = Html.Split(' ');
