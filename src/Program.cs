@@ -119,10 +119,12 @@ namespace scraper
                 element.SendKeys(str);
                 element1.Click();
                 // Waits until the result page has replaced the form, that is until the clicked button is stale.
+                // While the page is being replaced, the driver may also answer that the node has left the document; it then asks again.
                 new WebDriverWait(driver, TimeSpan.FromSeconds(30)).Until(d =>
                 {
                     try { _ = element1.TagName; return false; }
                     catch (StaleElementReferenceException) { return true; }
+                    catch (UnknownErrorException) { return false; }
                 });
                 string Html;
                 Html = driver.FindElement(By.TagName("body")).Text;
