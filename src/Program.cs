@@ -22,7 +22,7 @@ namespace scraper
             Console.WriteLine("\nEnter the ENDING admission number :-\n");
             string str2;
             string str3 = Console.ReadLine();
-            StreamWriter sw  = new StreamWriter("Results.csv");
+            using StreamWriter sw  = new StreamWriter("Results.csv");
             Console.WriteLine("\nEnter the branch CODE (in capital letters)");
             Console.WriteLine("Eg:- CSE (Computer Science); ELE (Electronics and Communication); MME (Mining Machinery)\n");
             int i;
@@ -92,7 +92,8 @@ namespace scraper
             sw.WriteLine(  );
             sw.WriteLine(  );
             //SELENIUM SCRAPER CODE
-            IWebDriver driver = new ChromeDriver();
+            // sw and driver are disposed also when an exception ends the run: the rows written so far are kept and the browser quits.
+            using IWebDriver driver = new ChromeDriver();
             for (k= num1; k <= num2; k++)
             {
                 // Pads the serial to four digits, e.g. 7 becomes "0007" and 123 becomes "0123".
@@ -170,9 +171,9 @@ namespace scraper
                     int pos = aray[branchIndex].Length - 9;
                     if (aray[branchIndex][pos] == '1')
                         pos--;
-                    // Compares the last five characters of str4 with the page text from right to
-                    // left; one mismatch drops the student.
-                    for (j = 4; j >= 0; j--)
+                    // Compares str4 with the page text from right to left; one mismatch drops the
+                    // student.
+                    for (j = str4.Length - 1; j >= 0; j--)
                     {
                         if (str4[j] != aray[branchIndex][pos--])
                         {
@@ -191,7 +192,7 @@ namespace scraper
                     }
                 }
             }
-            driver.Close();
+            driver.Quit();
             sw.Close();
         }
     }
