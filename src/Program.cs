@@ -18,73 +18,73 @@ namespace scraper
             Console.WriteLine("Once the browser starts ,just sitback and enjoy the show. :)\n\n");
             //GETTING DETAILS:
             Console.WriteLine("Enter the STARTING admission number :-\n");
-            string str1 = Console.ReadLine();
+            string startNumber = Console.ReadLine();
             Console.WriteLine("\nEnter the ENDING admission number :-\n");
-            string str2;
-            string str3 = Console.ReadLine();
+            string prefix;
+            string endNumber = Console.ReadLine();
             using StreamWriter sw  = new StreamWriter("Results.csv");
             Console.WriteLine("\nEnter the branch CODE (in capital letters)");
             Console.WriteLine("Eg:- CSE (Computer Science); ELE (Electronics and Communication); MME (Mining Machinery)\n");
             int i;
-            string str4 = Console.ReadLine();
+            string branch = Console.ReadLine();
             string name,gpa,ogpa;
-            int num1, num2,j,k;
+            int startSerial, endSerial,j,k;
             string str;
             //GENERATING ADMISSION NUMBERS
-            if (str1[0] == '2')
+            if (startNumber[0] == '2')
             {
-                str2 = "";
+                prefix = "";
                 for (j = 0; j < 6; j++)
                 {
-                    str2 += str1[j];
+                    prefix += startNumber[j];
                 }
                 str = "";
-                for (j = 6; j < str1.Length; j++)
+                for (j = 6; j < startNumber.Length; j++)
                 {
-                    str += str1[j];
+                    str += startNumber[j];
                 }
-                num1 = int.Parse(str);
+                startSerial = int.Parse(str);
                 str = "";
                 // The ending number is cut at the same offsets as the starting one, so both must
                 // have the same length and prefix.
-                for (j = 6; j < str1.Length; j++)
+                for (j = 6; j < startNumber.Length; j++)
                 {
-                    str += str3[j];
+                    str += endNumber[j];
                 }
-                num2 = int.Parse(str);
+                endSerial = int.Parse(str);
             }
             else
             {
-                str2 = "";
+                prefix = "";
                 for (j = 0; j < 4; j++)
                 {
-                    str2 += str1[j];
+                    prefix += startNumber[j];
                 }
-                str2 += "00";
+                prefix += "00";
                 str = "";
-                for (j = 4; j < str1.Length; j++)
+                for (j = 4; j < startNumber.Length; j++)
                 {
-                    str += str1[j];
+                    str += startNumber[j];
                 }
-                num1 = int.Parse(str);
+                startSerial = int.Parse(str);
                 str = "";
-                for (j = 4; j < str1.Length; j++)
+                for (j = 4; j < startNumber.Length; j++)
                 {
-                    str += str3[j];
+                    str += endNumber[j];
                 }
-                num2 = int.Parse(str);
+                endSerial = int.Parse(str);
             }
             //Branches
-            for (i = 0; i < str1.Length; i++)
+            for (i = 0; i < startNumber.Length; i++)
             {
-                if (str1[i] == 'J' || str1[i] == 'j')
+                if (startNumber[i] == 'J' || startNumber[i] == 'j')
                 {
-                    str4 = "BT" + str4;
+                    branch = "BT" + branch;
                     break;
                 }
-                if (str1[i] == 'M' || str1[i] == 'm')
+                if (startNumber[i] == 'M' || startNumber[i] == 'm')
                 {
-                    str4 = "MT" + str4;
+                    branch = "MT" + branch;
                     break;
                 }
             }
@@ -94,24 +94,24 @@ namespace scraper
             //SELENIUM SCRAPER CODE
             // sw and driver are disposed also when an exception ends the run: the rows written so far are kept and the browser quits.
             using IWebDriver driver = new ChromeDriver();
-            for (k= num1; k <= num2; k++)
+            for (k= startSerial; k <= endSerial; k++)
             {
                 // Pads the serial to four digits, e.g. 7 becomes "0007" and 123 becomes "0123".
                 if (k / 10 == 0)
                 {
-                    str = str2 +"000"+ k.ToString();
+                    str = prefix +"000"+ k.ToString();
                 }
                 else if (k / 100 == 0)
                 {
-                    str = str2 +"00"+ k.ToString();
+                    str = prefix +"00"+ k.ToString();
                 }
                 else if (k / 1000 == 0)
                 {
-                    str = str2 +"0"+ k.ToString();
+                    str = prefix +"0"+ k.ToString();
                 }
                 else
                 {
-                    str = str2 + k.ToString();
+                    str = prefix + k.ToString();
                 }
                 driver.Navigate().GoToUrl("http://www.ismdhanbad.ac.in/result/admin/result.php");
                 IWebElement element = driver.FindElement(By.Id("appno"));
@@ -171,11 +171,11 @@ namespace scraper
                     int pos = aray[branchIndex].Length - 9;
                     if (aray[branchIndex][pos] == '1')
                         pos--;
-                    // Compares str4 with the page text from right to left; one mismatch drops the
-                    // student.
-                    for (j = str4.Length - 1; j >= 0; j--)
+                    // Compares the branch code with the page text from right to left; one mismatch
+                    // drops the student.
+                    for (j = branch.Length - 1; j >= 0; j--)
                     {
-                        if (str4[j] != aray[branchIndex][pos--])
+                        if (branch[j] != aray[branchIndex][pos--])
                         {
                             num3 = true;
                             break;
