@@ -114,24 +114,24 @@ namespace scraper
                     str = prefix + k.ToString();
                 }
                 driver.Navigate().GoToUrl("http://www.ismdhanbad.ac.in/result/admin/result.php");
-                IWebElement element = driver.FindElement(By.Id("appno"));
-                IWebElement element1 = driver.FindElement(By.Name("submit"));
-                element.Clear();
-                element.SendKeys(str);
-                element1.Click();
+                IWebElement admissionField = driver.FindElement(By.Id("appno"));
+                IWebElement submitButton = driver.FindElement(By.Name("submit"));
+                admissionField.Clear();
+                admissionField.SendKeys(str);
+                submitButton.Click();
                 // Waits until the result page has replaced the form, that is until the clicked button is stale.
                 // While the page is being replaced, the driver may also answer that the node has left the document; it then asks again.
                 new WebDriverWait(driver, TimeSpan.FromSeconds(30)).Until(d =>
                 {
-                    try { _ = element1.TagName; return false; }
+                    try { _ = submitButton.TagName; return false; }
                     catch (StaleElementReferenceException) { return true; }
                     catch (UnknownErrorException) { return false; }
                 });
-                string Html;
-                Html = driver.FindElement(By.TagName("body")).Text;
-                string[] aray = Html.Split(' ');
+                string pageText;
+                pageText = driver.FindElement(By.TagName("body")).Text;
+                string[] words = pageText.Split(' ');
                 // Fewer than 70 words on the page is treated as no result for this number.
-                if (aray.Length < 70)
+                if (words.Length < 70)
                 {
                     Console.WriteLine("No Result Found");
                 }
@@ -140,26 +140,26 @@ namespace scraper
                     name = "";
                     // Takes words from index 30 onward until one of 18 or more characters, which
                     // holds the rest of the name joined to the text after it.
-                    for (j = 30; aray[j].Length < 18;)
+                    for (j = 30; words[j].Length < 18;)
                     {
-                        name += aray[j++] + " ";
+                        name += words[j++] + " ";
                     }
                     // Keeps all but the last 24 characters of that joined word; throws if the word
                     // is shorter than 24 characters.
-                    for (i = 0; i < aray[j].Length - 24; i++)
+                    for (i = 0; i < words[j].Length - 24; i++)
                     {
-                        name += aray[j][i];
+                        name += words[j][i];
                     }
-                    for (i = 0; i < aray.Length; i++)
+                    for (i = 0; i < words.Length; i++)
                     {
-                        if (aray[i] == "Indian")
+                        if (words[i] == "Indian")
                             break;
                     }
                     // Searches backwards from two words before "Indian" for the first word
                     // starting with a digit; this is taken as the OGPA, and the word before it as
                     // the GPA.
                     i = i - 2;
-                    while (!(aray[i][0] >= '0' && aray[i][0] <= '9'))
+                    while (!(words[i][0] >= '0' && words[i][0] <= '9'))
                     {
                         i--;
                     }
@@ -167,24 +167,24 @@ namespace scraper
                     // characters from the end of that word, one character earlier if a '1' sits
                     // there.
                     int branchIndex = i - 5;
-                    bool num3 = false;
-                    int pos = aray[branchIndex].Length - 9;
-                    if (aray[branchIndex][pos] == '1')
+                    bool otherBranch = false;
+                    int pos = words[branchIndex].Length - 9;
+                    if (words[branchIndex][pos] == '1')
                         pos--;
                     // Compares the branch code with the page text from right to left; one mismatch
                     // drops the student.
                     for (j = branch.Length - 1; j >= 0; j--)
                     {
-                        if (branch[j] != aray[branchIndex][pos--])
+                        if (branch[j] != words[branchIndex][pos--])
                         {
-                            num3 = true;
+                            otherBranch = true;
                             break;
                         }
                     }
-                    if (!num3)
+                    if (!otherBranch)
                     {
-                        gpa = aray[i - 1];
-                        ogpa = aray[i];
+                        gpa = words[i - 1];
+                        ogpa = words[i];
                     
                         Console.WriteLine(name + " " + gpa + " " + ogpa);
                         // The extra NewLine argument has no placeholder, so it is ignored.
