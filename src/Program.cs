@@ -1,5 +1,4 @@
 using OpenQA.Selenium;  
-using OpenQA.Selenium.IE;  
 using OpenQA.Selenium.Chrome;  
 using OpenQA.Selenium.Support.UI;
 using System;
@@ -187,8 +186,7 @@ namespace scraper
                         ogpa = words[i];
                     
                         Console.WriteLine(name + " " + gpa + " " + ogpa);
-                        // The extra NewLine argument has no placeholder, so it is ignored.
-                        sw.WriteLine("{0} , {1} , {2} , {3}", str, name, gpa, ogpa , Environment.NewLine );
+                        sw.WriteLine("{0} , {1} , {2} , {3}", str, name, gpa, ogpa);
                     }
                 }
             }
